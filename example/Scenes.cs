@@ -31,8 +31,9 @@ public static class Scenes
         stunItemPrefab.AddComponent<SpriteRenderer>();
         Engine.Prefab(stunItemPrefab);
 
-        var shooter = EnemyType("Shooter", EnemyController.EnemyType.SHOOTER, SO_Enemy_Behavior.EnemyBehaviorType.RANGED_AGGRESSIV);
-        var charger = EnemyType("Charger", EnemyController.EnemyType.CHARGER, SO_Enemy_Behavior.EnemyBehaviorType.CHARGE_AGGRESSIVE);
+        var shooter = EnemyType("Shooter", EnemyController.EnemyType.SHOOTER, SO_Enemy_Behavior.EnemyBehaviorType.RANGED_AGGRESSIV, 8);
+        // A charger starts its dash close enough for the dash to reach the player.
+        var charger = EnemyType("Charger", EnemyController.EnemyType.CHARGER, SO_Enemy_Behavior.EnemyBehaviorType.CHARGE_AGGRESSIVE, 5);
         spawner = ScriptableObject.CreateInstance<SO_EnemySpawner>();
         spawner.secondsBetweenWaves = 2;
         spawner.spawnEffect = Effect("SpawnEffect");
@@ -72,7 +73,7 @@ public static class Scenes
         return gameObject.AddComponent<SpriteRenderer>();
     }
 
-    static SO_Enemy_Type EnemyType(string name, EnemyController.EnemyType type, SO_Enemy_Behavior.EnemyBehaviorType behavior)
+    static SO_Enemy_Type EnemyType(string name, EnemyController.EnemyType type, SO_Enemy_Behavior.EnemyBehaviorType behavior, float maxDistance)
     {
         var projectile = Make("Projectile");
         projectile.AddComponent<Rigidbody>();
@@ -86,7 +87,7 @@ public static class Scenes
         enemy.AddComponent<AIDestinationSetter>();
         // Before EnemyController, so that the enemy faces the player when it shoots.
         enemy.AddComponent<SpriteRotator>();
-        Add<EnemyController>(enemy, "movement", false, "type", type, "damage", 10f, "speed", 10f,
+        Add<EnemyController>(enemy, "movement", false, "type", type, "MaxDist", maxDistance, "damage", 10f, "speed", 10f,
             "shootingPoint", Make("ShootingPoint", enemy.transform, new Vector3(0, 0, .6f)).transform,
             "projectilePrefab", Engine.Prefab(projectile), "beforeAttackFeedback", Feedback(name + " attacks", enemy.transform),
             "visualPartsToFade", new List<SpriteRenderer> { Sprite(Make("Sprite", enemy.transform), 0) }, "fadeColor", new Color(1, 1, 1, .3f),
@@ -100,7 +101,7 @@ public static class Scenes
         enemyType.enemy_Behavior = ScriptableObject.CreateInstance<SO_Enemy_Behavior>();
         enemyType.enemy_Behavior.type = behavior;
         enemyType.enemy_Behavior.damage = 10;
-        enemyType.enemy_Behavior.attackDistance = 8;
+        enemyType.enemy_Behavior.attackDistance = maxDistance;
         enemyType.enemy_Behavior.health = 30;
         return enemyType;
     }

@@ -80,6 +80,8 @@ public class EnemyController : MonoBehaviour
     {
         // Takes the first object tagged Player; throws if none exists when this starts.
         target = GameObject.FindGameObjectsWithTag("Player")[0];
+        // A spawned prefab cannot hold the scene's PlayerWorldSwap, so it is taken from the Player.
+        worldSwap = target.GetComponent<PlayerWorldSwap>();
         if (gameObject.GetComponent<AIDestinationSetter>())
         {
             gameObject.GetComponent<AIDestinationSetter>().target = target.transform;
@@ -87,6 +89,7 @@ public class EnemyController : MonoBehaviour
         movementSpeed = MoveSpeed;
         spriteRotator = GetComponent<SpriteRotator>();
         path = GetComponent<AIPath>();
+        animator = GetComponent<Animator>();
     }
 
     // Update is called once per frame
@@ -97,7 +100,6 @@ public class EnemyController : MonoBehaviour
         if (!worldSwap.inGhostWorld)
         {
             GetComponent<AIPath>().canMove = false;
-            canAttack = false;
             foreach(SpriteRenderer spriteRenderer in visualPartsToFade) {
                 spriteRenderer.color = fadeColor;
             }
@@ -109,10 +111,8 @@ public class EnemyController : MonoBehaviour
         }
         else
         {
-            // Pathing resumes only when not stunned; attack permission is reset to true every
-            // frame, which overrides the cooldown set by ResetAttack while in this world.
+            // Pathing resumes only when not stunned.
             GetComponent<AIPath>().canMove = !isStunned;
-            canAttack = true;
             foreach (SpriteRenderer spriteRenderer in visualPartsToFade)
             {
                 spriteRenderer.color = Color.white;
@@ -145,9 +145,9 @@ public class EnemyController : MonoBehaviour
                     animator.SetBool(ANIMATOR_MOVEMENT_BOOL, true);
                 }
 
-                // Attacks start only within MaxDist and while canAttack holds; each start also
-                // launches ResetAttack, which clears canAttack for attackRate seconds.
-                if (Vector3.Distance(transform.position, target.transform.position) <= MaxDist && canAttack)
+                // Attacks start only in the ghost world, within MaxDist and while canAttack holds; each
+                // start also launches ResetAttack, which clears canAttack for attackRate seconds.
+                if (Vector3.Distance(transform.position, target.transform.position) <= MaxDist && canAttack && worldSwap.inGhostWorld)
                 {
                     if (type == EnemyType.SHOOTER)
                     {

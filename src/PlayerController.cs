@@ -266,6 +266,7 @@ public class PlayerController : MonoBehaviour
                 if (isCloserDirection(aimVector / forward, currentDirection, comingDirection))
                 {
                     currentDirection = comingDirection;
+                    target = enemy;
                 }
             }
         }
