@@ -92,7 +92,8 @@ public static class Scenes
             "projectilePrefab", Engine.Prefab(projectile), "beforeAttackFeedback", Feedback(name + " attacks", enemy.transform),
             "visualPartsToFade", new List<SpriteRenderer> { Sprite(Make("Sprite", enemy.transform), 0) }, "fadeColor", new Color(1, 1, 1, .3f),
             "stunEffectPrefab", Effect("StunEffect"), "stunEffectPosition", Make("StunPoint", enemy.transform, Vector3.up).transform);
-        Add<Health>(enemy, "health", 30, "destroyEffect", Effect("DestroyEffect"), "deathFeedback", Feedback(name + " dies", enemy.transform));
+        Add<Health>(enemy, "health", 30, "destroyEffect", Effect("DestroyEffect"), "deathFeedback", Feedback(name + " dies", enemy.transform),
+            "getHitFeedback", Feedback(name + " hurt", enemy.transform));
         enemy.AddComponent<Animator>();
 
         var enemyType = ScriptableObject.CreateInstance<SO_Enemy_Type>();

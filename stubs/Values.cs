@@ -156,9 +156,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random generator = new System.Random();
+        static readonly System.Random generator = new System.Random();
 
-        public static void InitState(int seed) => generator = new System.Random(seed);
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
         public static int Range(int min, int max) => max > min ? generator.Next(min, max) : min;
     }
