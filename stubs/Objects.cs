@@ -30,7 +30,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name;
 
         public static T Instantiate<T>(T original, Transform parent = null) where T : Object
             => (T)(Object)Engine.Clone((GameObject)(Object)original, parent);

@@ -165,7 +165,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 0.02f;
-        public static float time => (float)Engine.now;
     }
 
     public static class Debug
