@@ -90,9 +90,11 @@ public class EnemyManager : MonoBehaviour
 
     public void OnUnitDestroy(GameObject unitGameObject)
     {
-        Debug.Log("Enemy defeated, lasting Enemies: " + enemyParent.childCount);
-        // on Zero does not work as the prefab is destroyed afterwards, so 1 still stand for the invoke
-        if (enemyParent.childCount == 1)
+        enemiesInWave.Remove(unitGameObject);
+        Debug.Log("Enemy defeated, lasting Enemies: " + enemiesInWave.Count);
+        // The wave's list, not the parent's children, counts: a dying enemy stays a child until its
+        // delayed destroy, so two deaths within that delay would both still count two.
+        if (enemiesInWave.Count == 0)
         {
             waveCleared.Invoke(true);
         }

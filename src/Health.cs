@@ -45,7 +45,7 @@ public class Health : MonoBehaviour
         {
             deathFeedback.PlayFeedbacks();
         }
-        // Listeners run while the object still exists, which the wave-clear child count relies on.
+        // Listeners run while the object still exists.
         unitDestroyed.Invoke(this.gameObject);
         Destroy(gameObject, .01f);
         // The short delay plus the dead flag stops repeated hits from triggering death twice.

@@ -36,6 +36,7 @@ public class PlayerController : MonoBehaviour
     private MMF_Player dodgeFeedback;
 
     private Vector2 movement;
+    private Vector2 heldMovement;
     private float speed;
     private bool dodging;
 
@@ -133,10 +134,11 @@ public class PlayerController : MonoBehaviour
 
     public void OnMovement(InputAction.CallbackContext ctx)
     {
-        // Input is ignored while dodging, so the dodge keeps the direction held when it began.
+        // Input waits while dodging, so the dodge keeps the direction held when it began.
+        heldMovement = ctx.ReadValue<Vector2>();
         if (!dodging)
         {
-            movement = ctx.ReadValue<Vector2>();
+            movement = heldMovement;
         }
     }
 
@@ -193,6 +195,7 @@ public class PlayerController : MonoBehaviour
             Destroy(trail, .5f);
         }
         dodging = false;
+        movement = heldMovement;
         StartCoroutine(RefreshDodge(dodgeRefreshTime));
     }
 
@@ -257,13 +260,13 @@ public class PlayerController : MonoBehaviour
         if(target)
         {
             GameObject pastTarget = target;
-            Vector3 currentDirection = (this.gameObject.transform.position - target.transform.position).normalized;
+            Vector3 currentDirection = (target.transform.position - this.gameObject.transform.position).normalized;
             foreach (GameObject enemy in getAllGameObjectsForWithTag("Enemy"))
             {
-                Vector3 comingDirection = (this.gameObject.transform.position - enemy.transform.position).normalized;
-                // Picks the enemy whose direction from the player best matches the aim input,
-                // measured by summed X and Z difference.
-                if (isCloserDirection(aimVector / forward, currentDirection, comingDirection))
+                Vector3 comingDirection = (enemy.transform.position - this.gameObject.transform.position).normalized;
+                // Picks the enemy whose direction from the player best matches the aim input, laid
+                // on the ground like movement, measured by summed X and Z difference.
+                if (isCloserDirection(right * aimVector.x + forward * aimVector.y, currentDirection, comingDirection))
                 {
                     currentDirection = comingDirection;
                     target = enemy;

@@ -53,7 +53,7 @@ public class PlayerHit : MonoBehaviour
                 holdingHit = true;
             }
 
-            if (ctx.canceled)
+            if (ctx.canceled && holdingHit)
             {
                 holdingHit = false;
                 if (hitEffect)
@@ -152,6 +152,7 @@ public class PlayerHit : MonoBehaviour
         {
             Destroy(other.gameObject, 0.1f);
             canStun = true;
+            stunIcon.SetActive(canStun);
             if (collectFeedback)
             {
                 collectFeedback.PlayFeedbacks();

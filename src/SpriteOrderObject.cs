@@ -45,6 +45,10 @@ public class SpriteOrderObject : MonoBehaviour
         {
             GetComponent<ParticleSystemRenderer>().sortingOrder = order;
         }
+        else if (GetComponent<SpriteRenderer>())
+        {
+            GetComponent<SpriteRenderer>().sortingOrder = order;
+        }
         
         foreach (var childObject in spriteOrderChildObjects)
         {

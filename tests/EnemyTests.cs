@@ -29,8 +29,10 @@ public class EnemyTests
         var target = typeof(PlayerController).GetField("target", BindingFlags.NonPublic | BindingFlags.Instance);
         Play.Do("target");
         Assert.Same(shooter, target.GetValue(controller));
-        Play.Do("retarget 1 0");
+        Play.Do("retarget -1 0");
         Assert.Same(charger, target.GetValue(controller));
+        Play.Do("retarget 0 1");
+        Assert.Same(shooter, target.GetValue(controller));
     }
 
     [Fact]
@@ -116,6 +118,9 @@ public class EnemyTests
         Assert.True(cleared);
         Play.Do("wait 2.1");
         Assert.Equal(3, Play.Enemies().Length);
+        cleared = false;
+        foreach (var enemy in Play.Enemies()) enemy.GetComponent<Health>().dealDamage(100);
+        Assert.True(cleared);
         Assert.True(manager.createNewWave(3));
         Assert.False(manager.createNewWave(2));
     }

@@ -68,5 +68,9 @@ public class LevelTests
         Assert.Equal(order, Play.Get<SpriteRenderer>("HumanForm").sortingOrder);
         Assert.Equal(order, Play.Player.Find("GhostForm").GetComponent<SpriteRenderer>().sortingOrder);
         Assert.Equal(-700, Play.Get<SpriteRenderer>("Torch").sortingOrder);
+        Engine.Set(Play.Get<SpriteOrderObject>("Torch"), "movableObject", true);
+        GameObject.Find("Torch").transform.position = new Vector3(7, 1, 5);
+        Engine.Frame();
+        Assert.Equal(-500, Play.Get<SpriteRenderer>("Torch").sortingOrder);
     }
 }

@@ -35,12 +35,14 @@ public class PlayerTests
         Play.Do("move 1 0");
         var start = Play.Player.position;
         var log = Play.Log();
-        Play.Do("dodge", "wait 0.18");
+        Play.Do("dodge", "move 0 0", "wait 0.18");
         Assert.InRange(Vector3.Distance(start, Play.Player.position), 2.9f, 3.1f);
         Assert.Equal(1, Play.Count(log, "Dodge"));
         Assert.NotNull(GameObject.Find("DodgeTrail"));
         Assert.Contains("charge 0.50", Play.Do("wait 0.1"));
+        var stopped = Play.Player.position;
         Assert.Contains("charge 1.00", Play.Do("wait 1"));
+        Assert.Equal(stopped, Play.Player.position);
     }
 
     [Fact]
@@ -123,6 +125,7 @@ public class PlayerTests
         Play.Do("move 0 1", "wait 1", "move 0 0");
         Assert.False(item);
         Assert.True(Play.Get<PlayerHit>("Player").canStun);
+        Assert.NotNull(GameObject.Find("StunIcon"));
 
         Play.Do("wait 0.5", "swap");
         var enemies = Play.Enemies();
