@@ -64,7 +64,7 @@ public class EnemyController : MonoBehaviour
         CHARGER
     }
 
-    private bool targetOnLeftSide = false;
+    private bool targetOnRightSide = false;
 
     // New
     private static string ANIMATOR_MOVEMENT_BOOL = "Move";
@@ -128,10 +128,9 @@ public class EnemyController : MonoBehaviour
             {
                 transform.LookAt(target.transform);
             }
-            // True when the target's X is at or right of this enemy; the value is passed unchanged
-            // to the sprite rotator.
-            targetOnLeftSide = target.transform.position.x >= transform.position.x;
-            if (spriteRotator) { spriteRotator.targetOnLeft = targetOnLeftSide; }
+            // True when the target's X is at or right of this enemy.
+            targetOnRightSide = target.transform.position.x >= transform.position.x;
+            if (spriteRotator) { spriteRotator.targetOnRight = targetOnRightSide; }
             // Inside MinDist the enemy neither moves nor attacks.
             if (Vector3.Distance(transform.position, target.transform.position) >= MinDist)
             {

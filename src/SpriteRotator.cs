@@ -4,8 +4,8 @@ using UnityEngine;
 
 public class SpriteRotator : MonoBehaviour
 {
-    internal bool targetOnLeft;
-    private bool lastTargetSideLeft;
+    internal bool targetOnRight;
+    private bool lastTargetSideRight;
 
     [SerializeField] private List<SpriteRenderer> spriteRendererInChilds;
     
@@ -24,11 +24,11 @@ public class SpriteRotator : MonoBehaviour
         transform.rotation = Quaternion.Euler(newRotation);
 
         // The x sign flips only when the side changes. Y and z scale are reset to 1.
-        if (lastTargetSideLeft != targetOnLeft)
+        if (lastTargetSideRight != targetOnRight)
         {
             transform.localScale = new Vector3(transform.localScale.x * -1, 1, 1);
         }
 
-        lastTargetSideLeft = targetOnLeft;
+        lastTargetSideRight = targetOnRight;
     }
 }
