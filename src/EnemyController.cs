@@ -197,12 +197,12 @@ public class EnemyController : MonoBehaviour
         if (projectilePrefab)
         {
             // Spawned without a parent so the projectile keeps flying if the shooter is destroyed.
-            GameObject i = Instantiate(projectilePrefab, null);
+            GameObject projectileInstance = Instantiate(projectilePrefab, null);
 
-            i.transform.position = shootingPoint.position;
-            i.GetComponent<Rigidbody>().velocity = shootingPoint.forward * speed;
+            projectileInstance.transform.position = shootingPoint.position;
+            projectileInstance.GetComponent<Rigidbody>().velocity = shootingPoint.forward * speed;
 
-            Projectile p = i.GetComponent<Projectile>();
+            Projectile p = projectileInstance.GetComponent<Projectile>();
             p.damage = damage;
             p.targetTags.Add("Player");
         }

@@ -69,18 +69,18 @@ public class EnemyManager : MonoBehaviour
     {
         // Each enemy appears secondsBetweenWaves after its spawn point was chosen and marked.
         yield return new WaitForSeconds(spawnInstructions.secondsBetweenWaves);
-        GameObject i = Instantiate(enemy, enemyParent);
+        GameObject enemyInstance = Instantiate(enemy, enemyParent);
 
         if(enemyUiHandler != null)
         {
-            enemyUiHandler.createEnemyUiElement(i.transform);
+            enemyUiHandler.createEnemyUiElement(enemyInstance.transform);
         }
 
         // Every spawned prefab needs a Health component or this throws.
-        i.GetComponent<Health>().unitDestroyed.AddListener(OnUnitDestroy);
+        enemyInstance.GetComponent<Health>().unitDestroyed.AddListener(OnUnitDestroy);
 
-        i.transform.position = spawnPosition;
-        enemiesInWave.Add(i);
+        enemyInstance.transform.position = spawnPosition;
+        enemiesInWave.Add(enemyInstance);
     }
 
     private GameObject getRandomSpawnField()

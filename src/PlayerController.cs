@@ -252,7 +252,7 @@ public class PlayerController : MonoBehaviour
 
     private GameObject getNextTarget()
     {
-        return CommonUtils.GetClosestGameObjectToTarget(getAllGameObjectsForWithTag("Enemy"), this.gameObject);
+        return CommonUtils.GetClosestGameObjectToTarget(getAllGameObjectsWithTag("Enemy"), this.gameObject);
     }
 
     private void changeTargetToEnemyInDirection(Vector2 aimVector)
@@ -261,7 +261,7 @@ public class PlayerController : MonoBehaviour
         {
             GameObject pastTarget = target;
             Vector3 currentDirection = (target.transform.position - this.gameObject.transform.position).normalized;
-            foreach (GameObject enemy in getAllGameObjectsForWithTag("Enemy"))
+            foreach (GameObject enemy in getAllGameObjectsWithTag("Enemy"))
             {
                 Vector3 comingDirection = (enemy.transform.position - this.gameObject.transform.position).normalized;
                 // Picks the enemy whose direction from the player best matches the aim input, laid
@@ -282,7 +282,7 @@ public class PlayerController : MonoBehaviour
         return newCheck < oldCheck;
     }
 
-    private List<GameObject> getAllGameObjectsForWithTag(string tag)
+    private List<GameObject> getAllGameObjectsWithTag(string tag)
     {
         return new List<GameObject>(GameObject.FindGameObjectsWithTag(tag));
     }
