@@ -230,7 +230,7 @@ public class EnemyController : MonoBehaviour
         // While movementSpeed equals ChargeSpeed, contact with the player deals damage in
         // OnCollisionEnter; after chargeAttackTime it drops back to MoveSpeed.
         movementSpeed = ChargeSpeed;
-        path.speed = ChargeSpeed;
+        path.maxSpeed = ChargeSpeed;
         yield return new WaitForSeconds(chargeAttackTime);
         movementSpeed = MoveSpeed;
         path.maxSpeed = MoveSpeed;

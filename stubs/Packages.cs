@@ -24,8 +24,6 @@ namespace Pathfinding
         public bool canMove = true;
         public float maxSpeed = 1;
 
-        public float speed { get => maxSpeed; set => maxSpeed = value; }
-
         void Update()
         {
             var setter = GetComponent<AIDestinationSetter>();
